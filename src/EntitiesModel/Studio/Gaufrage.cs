@@ -1,0 +1,12 @@
+namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Studio
+{
+    [ModelName("x_gaufrage")]
+    public class Gaufrage : OdooWithoutNameEntity
+    {
+        [ModelField("display_name", EOdooFielType.VALUE)]
+        public string DisplayName { get; set; }
+
+        [ModelField("x_name", EOdooFielType.VALUE)]
+        public string Name { get; set; }
+    }
+}

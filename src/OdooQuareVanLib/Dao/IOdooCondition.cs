@@ -1,0 +1,7 @@
+namespace com.evrivo.lib.OdooQuareVan.Dao
+{
+    public interface IOdooCondition
+    {
+        public object[] ToXmlRpcCondition();
+    }
+}
