@@ -3,7 +3,6 @@ using System;
 namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Stock
 {
     using Entities.Miscellaneous;
-    using Product;
 
     [ModelName("stock.move")]
     public class Move : OdooEntity

@@ -3,7 +3,6 @@ using System;
 namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Stock
 {
     using Models.Entities.Miscellaneous;
-    using Models.Entities.Product;
     
     [ModelName("stock.move.line")]
     public class MoveLine : OdooWithoutNameEntity

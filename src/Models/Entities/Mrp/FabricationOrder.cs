@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Mrp
 {
     using Miscellaneous;
-    using Product;
     using Stock;
 
     [ModelName("mrp.production")]

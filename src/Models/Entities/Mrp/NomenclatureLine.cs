@@ -1,7 +1,6 @@
 namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Mrp
 {
     using Models.Entities.Miscellaneous;
-    using Models.Entities.Product;
 
     [ModelName("mrp.bom.line")]
     public class NomenclatureLine : OdooWithoutNameEntity
