@@ -16,6 +16,7 @@ namespace com.evrivo.lib.OdooQuareVan.Services
         Task<FabricationOrder> AddFabricationOrder(FabricationOrder fabricationOrder);
         Task<WorkcenterProductivity> AddSuivisHoraire(WorkcenterProductivity workcenterProductivity);
         Task<IEnumerable<Product>> GetFinishedProductsWithoutNomenclature();
+        Task<IEnumerable<Product>> GetProductsByCategoryNames(params string[] categoryNames);
         Task<IEnumerable<Product>> GetSkirtComplexProducts();
         Task<IEnumerable<Product>> GetHeadComplexProducts();
         Task<IEnumerable<Product>> GetSkirtSemiFinishedProducts();
