@@ -56,6 +56,7 @@ public class JobTests : IClassFixture<OdooServerFixture>
         var found = (await catalog.GetAllProducts()).Single(p => p.Id == product.Id);
         Assert.Equal("Browse", found.ProductCategory.Name);
         Assert.Equal(product.TemplateId, found.Template.Id);
+        Assert.Equal(product.Id, Assert.Single(found.Template.Variantes).Id);
         Assert.Equal("Browse red", Assert.Single(found.VarianteValues).Name);
         Assert.Equal(component.Id, Assert.Single(Assert.Single(found.Nomenclatures).BomLines).ComponentId);
         Assert.Equal([product.Id], (await catalog.GetProductsByCategoryId(category.Id)).Select(p => p.Id));
@@ -180,6 +181,18 @@ public class JobTests : IClassFixture<OdooServerFixture>
     }
 
     [Fact]
+    public async Task Job09_ProductsByCategoryIds_ComeWithTheAskedIncludes()
+    {
+        var category = await _general.Add(new ProductCategory { Name = "Ids 9" });
+        var product = await _general.Add(new Product { Name = "Ids 9 tube", CategoryId = category.Id });
+        await _general.Add(new Product { Name = "Ids 9 other" });
+
+        var found = Assert.Single(await _odoo.Service<IOdooGeneralService>().GetProductsByCategoryIds([category.Id], "ProductCategory", "Template.Variantes"));
+        Assert.Equal("Ids 9", found.ProductCategory.Name);
+        Assert.Equal(product.Id, Assert.Single(found.Template.Variantes).Id);
+    }
+
+    [Fact]
     public async Task Job10_WaitingDeliveries_ArePfMovesToACustomerInAnOpenState()
     {
         var customers = await _general.Add(new Location { Name = "Partners/Customers" });
@@ -194,6 +207,17 @@ public class JobTests : IClassFixture<OdooServerFixture>
         var found = (await _general.GetAllWaitingDelivery()).Select(m => m.Id).ToList();
         Assert.Contains(waiting, found);
         Assert.Empty(found.Intersect(others));
+    }
+
+    [Fact]
+    public async Task Job11_FieldExport_GivesStoredFieldsLessIgnoredTypes_ThenOneRowPerRecord()
+    {
+        var category = await _general.Add(new ProductCategory { Name = "Fields 11", CompleteName = "All / Fields 11" });
+
+        var rows = await _general.GetAllFieldsByCondition<ProductCategory>([new object[] { "name", "=", "Fields 11" }], "integer");
+        Assert.Equal(new Dictionary<string, object> { ["name"] = "char", ["complete_name"] = "char" }, rows[0]);
+        var row = Assert.Single(rows.Skip(1));
+        Assert.Equal((category.Id, "All / Fields 11"), (row["id"], row["complete_name"]));
     }
 
     [Fact]
@@ -288,6 +312,9 @@ public class JobTests : IClassFixture<OdooServerFixture>
 
         var red = await update.CreateOrGetVariante(product.Id, "Red 16", "Colour 16");
         Assert.Equal(product.Id, red);
+        var blue = await update.CreateOrGetVariante(product.Id, "Blue 16", "Colour 16");
+        Assert.NotEqual(red, blue);
+        Assert.Equal(product.TemplateId, (await Read<Product>(blue)).TemplateId);
         Assert.Equal(red, await update.CreateOrGetVariante(product.Id, "Red 16", "Colour 16"));
     }
 
@@ -328,9 +355,10 @@ public class JobTests : IClassFixture<OdooServerFixture>
         Assert.Equal(move, await update.CreateOrUpdateOrderFabricationComposant(move, null, order, component.Id, 3, "", "Film"));
         var workorder = await update.CreateOrUpdateWorkOrder(null, order, "Print", product.Id, 1, workcenter.Id, 30, planned);
         Assert.Equal(workorder, await update.CreateOrUpdateWorkOrder(workorder, order, "Print", product.Id, 1, workcenter.Id, 45, planned));
+        Assert.Equal(order, await update.CreateOrUpdateOrderFabrication(order, product.Id, null, 6, "Unités", planned));
 
         var saved = await Read<FabricationOrder>(order);
-        Assert.Equal((product.Id, 5.0, planned), (saved.ArticleId, saved.QuantityToProduce, saved.PlannedDate));
+        Assert.Equal((product.Id, 6.0, planned), (saved.ArticleId, saved.QuantityToProduce, saved.PlannedDate));
         Assert.Single(saved.MoveFinishedIds);
         Assert.Equal([move], saved.ComponentsIds);
         Assert.Equal([workorder], saved.WorkorderIds);

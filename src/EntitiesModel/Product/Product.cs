@@ -71,7 +71,7 @@ namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Product
         public int LaizeSF { get; set; }
         [ModelField("partner_id", EOdooFielType.JOIN)]
         public int? PartnerId { get; set; }
-        [ModelField("packaging_ids", EOdooFielType.JOIN)]
+        [ModelField("packaging_ids", EOdooFielType.VALUE)]
         public int[] PackagingIds { get; set; }
         [ModelField("company_id", EOdooFielType.JOIN)]
         public int? CompanyId { get; set; }

@@ -12,7 +12,7 @@ namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Product
         public int TemplateId { get; set; }
         [ModelField("attribute_id", EOdooFielType.JOIN)]
         public int AttributeId { get; set; }
-        [ModelField("value_ids", EOdooFielType.JOIN)]
+        [ModelField("value_ids", EOdooFielType.VALUE)]
         public int[] valueIds { get; set; }
         [One2ManyProperty("valueIds")]
         public IEnumerable<ProductAttributeValue> Values { get; set; }

@@ -13,7 +13,7 @@ namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Product
         public int UnityOfMeasureBuyId { get; set; }
         [ModelField("x_studio_lien_sharepoint", EOdooFielType.VALUE)]
         public string LienSharePoint { get; set; }
-        [ModelField("product_variant_ids", EOdooFielType.JOIN)]
+        [ModelField("product_variant_ids", EOdooFielType.VALUE)]
         public int[] VarianteIds { get; set; }
         [One2ManyProperty("VarianteIds")]
         public IEnumerable<Product> Variantes { get; set; }
@@ -21,7 +21,7 @@ namespace com.evrivo.lib.OdooQuareVan.Models.Entities.Product
         public int ComplexeId { get; set; }
         [Many2OneProperty("ComplexeId")]
         public StudioComplexe Complexe { get; set; }
-        [ModelField("attribute_line_ids", EOdooFielType.JOIN)]
+        [ModelField("attribute_line_ids", EOdooFielType.VALUE)]
         public int[] AttributeLineIds { get; set; }
         [One2ManyProperty("AttributeLineIds")]
         public IEnumerable<ProductAttributeLine> AttributeLines { get; set; }

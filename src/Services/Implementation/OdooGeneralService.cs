@@ -77,6 +77,13 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
             dao.Context = await InitContext();
             OdooCondition<Product> condition = new OdooCondition<Product>
                             (p => p.CategoryId, OdooOperator.IN, categoryIds.ToArray());
+            var includes = OdooDataInclude.Build<Product>(includeStrings);
+            foreach (var include in includes)
+            {
+                await LoadIncludes(dao, typeof(IOdooEntityDao).GetMethod(nameof(IOdooEntityDao.GetAll))!, include);
+                include.CacheOnly = true;
+            }
+            dao.Includes = includes;
             return await dao.GetByConditon<Product>(condition);
         }
 
@@ -128,7 +135,7 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
             => await _dao.GetRequest<T>(conditions);
         public async Task<List<Dictionary<string, object>>> GetAllFieldsByCondition<T>(object[] conditions, params string[] IgnoredTypes)
             where T : IOdooEntity, new() 
-            => await _dao.GetAllFieldsByCondition<T>(conditions);
+            => await _dao.GetAllFieldsByCondition<T>(conditions, IgnoredTypes);
 
         public async Task<IEnumerable<StockData>> CalculateStockInLocation(int productId, int locationId)
         {

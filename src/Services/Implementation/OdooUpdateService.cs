@@ -556,7 +556,8 @@ public class OdooUpdateService : IOdooUpdateService
 			}
 			else
 			{
-				if (fabricationOrder.MoveFinishedIds is null || !fabricationOrder.MoveFinishedIds.Any())
+				var storedOrder = await new GenericOdooEntityDao(_odooContext._config).GetById<FabricationOrder>(fabricationOrder.Id);
+				if (storedOrder.MoveFinishedIds is null || !storedOrder.MoveFinishedIds.Any())
 				{
 					await InsertFinishedMoveLines(dao, fabricationOrder);
 				}
