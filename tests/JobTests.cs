@@ -65,7 +65,8 @@ public class JobTests : IClassFixture<OdooServerFixture>
     [Fact]
     public async Task Job03_FinishedProductFilters_ReturnOnlyTheMatchingProducts()
     {
-        var plain = await _general.Add(new Product { Name = "Filter plain-PF" });
+        var conicity = await _general.Add(new StudioConicite { Name = "Conicity 3" });
+        var plain = await _general.Add(new Product { Name = "Filter plain-PF", IdConicite = conicity.Id });
         var withBom = await _general.Add(new Product { Name = "Filter bom-PF" });
         var half = await _general.Add(new Product { Name = "Filter half-SF" });
         await _general.Add(new Nomenclature { TemplateId = withBom.TemplateId, Quantity = 1 });
@@ -78,7 +79,7 @@ public class JobTests : IClassFixture<OdooServerFixture>
         Assert.Subset(withoutBom.ToHashSet(), new HashSet<int> { plain.Id, half.Id });
         Assert.DoesNotContain(withBom.Id, withoutBom);
         var finishedWithoutBom = await catalog.GetFinishedProductsWithoutNomenclature();
-        Assert.Contains(finishedWithoutBom, p => p.Id == plain.Id);
+        Assert.Equal("Conicity 3", finishedWithoutBom.Single(p => p.Id == plain.Id).Conicite.Name);
         Assert.All(finishedWithoutBom, p => Assert.True(p.Name.EndsWith("-PF") && !p.Nomenclatures.Any()));
     }
 
@@ -290,6 +291,9 @@ public class JobTests : IClassFixture<OdooServerFixture>
     {
         var category = await _general.Add(new ProductCategory { Name = "Half" });
         var update = _odoo.Service<IOdooUpdateService>();
+        var first = _odoo.Service<IOdooUpdateService>();
+        await Task.WhenAll(first.CreateOrUpdateHalfProduct(null, "Half 15 a", category.Id, null, false, true, 1, 1, true),
+            first.CreateOrUpdateHalfProduct(null, "Half 15 b", category.Id, null, false, true, 1, 1, true));
 
         var half = await update.CreateOrUpdateHalfProduct(null, "Half 15", category.Id, null, false, true, 300, 120, true);
         Assert.Equal(_odoo.SquareMetreId, (await Read<Product>(half)).UnityOfMeasureId);
@@ -308,10 +312,14 @@ public class JobTests : IClassFixture<OdooServerFixture>
     public async Task Job16_Variants_GiveTheVariantProductOfEachValue()
     {
         var product = await _general.Add(new Product { Name = "Variant tube" });
+        var size = await _general.Add(new ProductAttribute { Name = "Size 16" });
+        await _general.Add(new ProductAttributeValue { Name = "Red 16", AttributeId = size.Id });
         var update = _odoo.Service<IOdooUpdateService>();
 
         var red = await update.CreateOrGetVariante(product.Id, "Red 16", "Colour 16");
         Assert.Equal(product.Id, red);
+        var redValue = Assert.Single(await _general.GetFiltered(new OdooCondition<ProductVarianteValue>(v => v.TemplateId, OdooOperator.EQUAL, product.TemplateId)));
+        Assert.NotEqual(size.Id, (await Read<ProductAttributeValue>(redValue.ValueId)).AttributeId);
         var blue = await update.CreateOrGetVariante(product.Id, "Blue 16", "Colour 16");
         Assert.NotEqual(red, blue);
         Assert.Equal(product.TemplateId, (await Read<Product>(blue)).TemplateId);
@@ -364,6 +372,12 @@ public class JobTests : IClassFixture<OdooServerFixture>
         Assert.Equal([workorder], saved.WorkorderIds);
         Assert.Equal(3, (await Read<Move>(move)).QuantiteAConsommer);
         Assert.Equal(45, (await Read<Workorder>(workorder)).Duration);
+
+        var production = await _general.Add(new Location { Name = "Production 18" });
+        var recorded = await _general.Add(new FabricationOrder { Name = "OF-18", ArticleId = product.Id, UnityOfMeasureId = _odoo.UnitId, EmplacementProductionId = production.Id });
+        await update.CreateOrUpdateOrderFabrication(recorded.Id, product.Id, null, 2, "Unités", planned);
+        var finished = await Read<Move>(Assert.Single((await Read<FabricationOrder>(recorded.Id)).MoveFinishedIds));
+        Assert.Equal(production.Id, finished.EmplacementOrigineId);
     }
 
     [Fact]

@@ -13,6 +13,8 @@ public class RuleTests
         Assert.Equal(new object[] { "categ_id", "in", new[] { 3 } }, new OdooCondition<Product>(p => p.CategoryId, OdooOperator.IN, new[] { 3 }).ToXmlRpcCondition());
         Assert.Equal(new object[] { "PF", "not ilike", "name" }, new OdooCondition<Product>("PF", OdooOperator.NOTLIKENOCASE, p => p.Name).ToXmlRpcCondition());
         Assert.Throws<ArgumentException>(() => new OdooCondition<Product>(p => p.ProductCategory, OdooOperator.EQUAL, 1));
+        Assert.Equal(new object[] { "id", "=", 1 }, new OdooCondition<Product>(o => o.Id, OdooOperator.EQUAL, 1).ToXmlRpcCondition());
+        Assert.Equal(new object[] { 1, "=", "id" }, new OdooCondition<Product>(1, OdooOperator.EQUAL, o => o.Id).ToXmlRpcCondition());
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public class OdooCondition<T> where T : IOdooEntity, new()
 	{
 		var parameterName = property.Parameters.FirstOrDefault()?.Name ?? "";
 		var rawPropName = property.Body.ToString();
-		var match = Regex.Match(rawPropName, parameterName + @".\w*");
+		var match = Regex.Match(rawPropName, @"\b" + parameterName + @"\.\w*");
 	    if (match.Success)
 	    {
 		    rawPropName = match.Value;
@@ -32,7 +32,7 @@ public class OdooCondition<T> where T : IOdooEntity, new()
 	{
 		var parameterName = property.Parameters.FirstOrDefault()?.Name ?? "";
 		var rawPropName = property.Body.ToString();
-		var match = Regex.Match(rawPropName, parameterName + @".\w*");
+		var match = Regex.Match(rawPropName, @"\b" + parameterName + @"\.\w*");
 	    if (match.Success)
 	    {
 		    rawPropName = match.Value;

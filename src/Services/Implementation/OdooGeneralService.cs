@@ -27,11 +27,11 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
         {
             if (_dataContext != null)
                 return _dataContext;
-            _dataContext = new OdooDataContext();
+            var dataContext = new OdooDataContext();
             IOdooEntityDao dao = new GenericOdooEntityDao(_odooContext._config);
-            dao.Context = _dataContext;
+            dao.Context = dataContext;
             await dao.GetAll<StudioComplexe>();
-            return _dataContext;
+            return _dataContext = dataContext;
         }
         public async Task<T> Add<T>(T element) where T : IOdooEntity, new()
         {
@@ -96,8 +96,8 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
                 {
                     finalType = finalType.GetGenericArguments()[0];
                 }
-                _contextInitialized[include.PropertyType] = true;
                 await (Task)genericGetAll.MakeGenericMethod(finalType).Invoke(dao, null);
+                _contextInitialized[include.PropertyType] = true;
             }
             foreach (var subInclude in include.SubInclusions)
             {

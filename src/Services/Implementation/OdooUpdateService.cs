@@ -36,9 +36,9 @@ public class OdooUpdateService : IOdooUpdateService
 		{
 			return _dataContext;
 		}
-		_dataContext = new OdooDataContext();
+		var dataContext = new OdooDataContext();
 		IOdooEntityDao dao = new GenericOdooEntityDao(_odooContext._config);
-		dao.Context = _dataContext;
+		dao.Context = dataContext;
 		_productCategories = await dao.GetAll<ProductCategory>();
 		_studioConicites = await dao.GetAll<StudioConicite>();
 		_studioGaufrage = await dao.GetAll<Gaufrage>();
@@ -47,7 +47,7 @@ public class OdooUpdateService : IOdooUpdateService
 		_studioDecoupe = await dao.GetAll<StudioDecoupe>();
 		_studioComplexes = await dao.GetAll<StudioComplexe>();
 		_uoms = await dao.GetAll<UnityOfMeasure>();
-		return _dataContext;
+		return _dataContext = dataContext;
 	}
 
 	public async Task<int> CreateOrUpdateFinishedProduct(int? productId, string name, int categoryId, int conicityId, int? gaufrageId, int centilisationId, string head, int cuttingId, int? customerId, int height, string sharePoint, bool saleOk, bool purchaseOk, string complex, int? mentionFiscaleId, bool crd, string BATNumber)
@@ -275,8 +275,8 @@ public class OdooUpdateService : IOdooUpdateService
 
 				//...Need to create variante value
 				OdooCondition<ProductAttributeValue> productAttributeCondition = new(p => p.Name, OdooOperator.LIKE, varianteValue);
-				var productAttributeValues = await dao.GetByConditon<ProductAttributeValue>(productAttributeCondition);
-				value = productAttributeValues.FirstOrDefault();
+				var productAttributeValues = await dao.GetByConditon<ProductAttributeValue>(productAttributeCondition, new(p => p.AttributeId, OdooOperator.EQUAL, productAttributeId));
+				value = productAttributeValues.FirstOrDefault(v => v.Name == varianteValue);
 
 				if (value is null)
 				{
@@ -557,9 +557,10 @@ public class OdooUpdateService : IOdooUpdateService
 			else
 			{
 				var storedOrder = await new GenericOdooEntityDao(_odooContext._config).GetById<FabricationOrder>(fabricationOrder.Id);
+				_fabricationOrders[fabricationOrder.Id] = storedOrder;
 				if (storedOrder.MoveFinishedIds is null || !storedOrder.MoveFinishedIds.Any())
 				{
-					await InsertFinishedMoveLines(dao, fabricationOrder);
+					await InsertFinishedMoveLines(dao, storedOrder);
 				}
 				return fabricationOrder.Id;
 			}

@@ -18,20 +18,20 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
                 return _dataContext;
             }
 
-            _dataContext = new OdooDataContext();
-            IOdooEntityDao dao = new GenericOdooEntityDao(_odooContext._config) { Context = _dataContext };
+            var dataContext = new OdooDataContext();
+            IOdooEntityDao dao = new GenericOdooEntityDao(_odooContext._config) { Context = dataContext };
 
             _productCategories = await dao.GetAll<ProductCategory>();
             await dao.GetAll<ProductTemplate>();
             await dao.GetAll<ProductVarianteValue>();
             await dao.GetAll<Nomenclature>();
             await dao.GetAll<NomenclatureLine>();
-            await dao.GetAll<StudioHead>();
+            await dao.GetAll<StudioConicite>();
             await dao.GetAll<StudioHead>();
             await dao.GetAll<StudioComplexe>();
             await dao.GetAll<StudioDecoupe>();
 
-            return _dataContext;
+            return _dataContext = dataContext;
         }
 
         private IEnumerable<ProductCategory> _productCategories = new List<ProductCategory>();
