@@ -4,7 +4,6 @@ using com.evrivo.lib.OdooQuareVan.Models.Entities;
 using com.evrivo.lib.OdooQuareVan.Models.Exceptions;
 using Horizon.XmlRpc.Client;
 using System.Reflection;
-using System.Runtime;
 
 namespace com.evrivo.lib.OdooQuareVan.Dao;
 
@@ -75,7 +74,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 		{
 			var result = _objectProxy.ExecuteKw(
 				_config.Database,
-				(int)(_uuid ?? throw new UnauthorizedAccessException()),
+				_uuid ?? throw new UnauthorizedAccessException(),
 				_config.ApiKey, modelname, "search_read",
 				new object[] { conditions },
 				new XmlRpcStruct()
@@ -89,9 +88,9 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 			return result ?? new object[0];
 		});
 		taskObjetResult.Start();
-		var objReult = await taskObjetResult;
+		var objResult = await taskObjetResult;
 
-		var elements = objReult.Select(o => (XmlRpcStruct)o).ToArray();
+		var elements = objResult.Select(o => (XmlRpcStruct)o).ToArray();
 		var mappedResult = OdooEntityHelper.FromXmlRpcStructArray<T>(elements);
 		Context.Add(mappedResult);
 
@@ -121,8 +120,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 				dao.Includes = include.SubInclusions;
 				dao.Context = this.Context;
 				dao.CacheOnly = include.CacheOnly;
-				var m2otaskResultTyped = dao.GetByIdTyped(id, property.PropertyType);
-				var m2oObjetResult = await m2otaskResultTyped;
+				var m2oObjetResult = await dao.GetByIdTyped(id, property.PropertyType);
 				property.SetValue(element, m2oObjetResult);
 			}
 
@@ -133,8 +131,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 				dao.Includes = include.SubInclusions;
 				dao.Context = this.Context;
 				dao.CacheOnly = include.CacheOnly;
-				var o2mtaskResultTyped = dao.GetByIdsTyped(ids, property.PropertyType.GenericTypeArguments[0]);
-				var o2mObjetResult = await o2mtaskResultTyped;
+				var o2mObjetResult = await dao.GetByIdsTyped(ids, property.PropertyType.GenericTypeArguments[0]);
 				property.SetValue(element, o2mObjetResult);
 			}
 		}
@@ -149,8 +146,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 		var resultProperty = invokeTaskType.GetProperty("Result");
 
 		await invokeTask;
-		var result = resultProperty.GetValue(invokeTask);
-		return result;
+		return resultProperty.GetValue(invokeTask);
 	}
 
 	public async Task<IEnumerable<T>> GetAll<T>() where T : IOdooEntity, new()
@@ -171,8 +167,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 		var resultProperty = invokeTaskType.GetProperty("Result");
 
 		await invokeTask;
-		var result = resultProperty.GetValue(invokeTask);
-		return result;
+		return resultProperty.GetValue(invokeTask);
 	}
 
 	public async Task<T?> GetById<T>(int id) where T : IOdooEntity, new()
@@ -228,7 +223,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 			{
 				var result = _objectProxy.ExecuteKw(
 					this._config.Database,
-					(int)(this._uuid ?? throw new UnauthorizedAccessException()),
+					this._uuid ?? throw new UnauthorizedAccessException(),
 					this._config.ApiKey, modelname, "create",
 					new object[]
 					{
@@ -261,7 +256,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 			{
 				var result = _objectProxy.ExecuteKw(
 					this._config.Database,
-					(int)(this._uuid ?? throw new UnauthorizedAccessException()),
+					this._uuid ?? throw new UnauthorizedAccessException(),
 					this._config.ApiKey, modelname, "create",
 					new object[]
 					{
@@ -294,7 +289,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 			{
 				var result = (bool)_objectProxy.ExecuteKw(
 					this._config.Database,
-					(int)(this._uuid ?? throw new UnauthorizedAccessException()),
+					this._uuid ?? throw new UnauthorizedAccessException(),
 					this._config.ApiKey, modelname, "write",
 					new object[]
 					{
@@ -322,7 +317,6 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 
 		var modelname = OdooEntityHelper.GetModelName<T>();
 		var fields = OdooEntityHelper.GetFieldNames<T>();
-		XmlRpcStruct? context = new XmlRpcStruct();
 
 		try
 		{
@@ -330,7 +324,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 			{
 				return _objectProxy.ExecuteKw(
 					_config.Database,
-					(int)(this._uuid ?? throw new UnauthorizedAccessException()),
+					this._uuid ?? throw new UnauthorizedAccessException(),
 					this._config.ApiKey, modelname, "unlink",
 					new object[]
 						{
@@ -338,9 +332,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 						});
 			});
 			taskObjetResult.Start();
-			var objReult = await taskObjetResult;
-
-			return;
+			await taskObjetResult;
 		}
 		catch (Horizon.XmlRpc.Core.XmlRpcFaultException ex)
 		{
@@ -357,7 +349,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 		var modelname = OdooEntityHelper.GetModelName<T>();
 		var getFieldsResult = (XmlRpcStruct)_objectProxy.ExecuteKw(
 			_config.Database,
-			(int)(this._uuid ?? throw new UnauthorizedAccessException()),
+			this._uuid ?? throw new UnauthorizedAccessException(),
 			this._config.ApiKey,
 			modelname,
 			"fields_get",
@@ -390,7 +382,7 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 		{
 			var result = _objectProxy.ExecuteKw(
 				_config.Database,
-				(int)(_uuid ?? throw new UnauthorizedAccessException()),
+				_uuid ?? throw new UnauthorizedAccessException(),
 				_config.ApiKey, modelname, "search_read",
 				new object[] { conditions },
 				new XmlRpcStruct()
@@ -405,9 +397,9 @@ internal class GenericOdooEntityDao : IOdooEntityDao
 			return result ?? new object[0];
 		});
 		taskObjetResult.Start();
-		var objReult = await taskObjetResult;
+		var objResult = await taskObjetResult;
 
-		var structResults = objReult.Select(o => (XmlRpcStruct)o).ToArray();
+		var structResults = objResult.Select(o => (XmlRpcStruct)o).ToArray();
 		foreach (var xmlRpcStruct in structResults)
 		{
 			Dictionary<string, object> newRow = new Dictionary<string, object>();
