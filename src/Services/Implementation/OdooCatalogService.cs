@@ -91,9 +91,9 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
                 include.CacheOnly = true;
             }
 
-            var products = await dao.GetAll<Nomenclature>();
+            var nomenclatures = await dao.GetAll<Nomenclature>();
 
-            return products;
+            return nomenclatures;
         }
 
         public async Task<IEnumerable<Product>> GetFinishedProducts()
@@ -146,7 +146,7 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
 
         public async Task<Product> AddProduct(Product product)
         {
-            var dbProduct = await ((IOdooEntityDao)new GenericOdooEntityDao(_odooContext._config)).Add(product);
+            var dbProduct = await new GenericOdooEntityDao(_odooContext._config).Add(product);
 
             _dataContext = null!;
 
@@ -174,7 +174,7 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
 
         public async Task<FabricationOrder> AddFabricationOrder(FabricationOrder fabrication)
         {
-            var fabricationOrder = await ((IOdooEntityDao)new GenericOdooEntityDao(_odooContext._config)).Add(fabrication);
+            var fabricationOrder = await new GenericOdooEntityDao(_odooContext._config).Add(fabrication);
 
             _dataContext = null!;
 
@@ -183,11 +183,11 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
 
         public async Task<WorkcenterProductivity> AddSuivisHoraire(WorkcenterProductivity workcenterProductivity)
         {
-            var fabricationOrder = await ((IOdooEntityDao)new GenericOdooEntityDao(_odooContext._config)).Add(workcenterProductivity);
+            var dbWorkcenterProductivity = await new GenericOdooEntityDao(_odooContext._config).Add(workcenterProductivity);
 
             _dataContext = null!;
 
-            return fabricationOrder;
+            return dbWorkcenterProductivity;
         }
 
         public async Task<IEnumerable<Product>> GetProductsByCategoryId(int categoryId)

@@ -139,14 +139,14 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
 
         public async Task<IEnumerable<StockData>> CalculateStockInLocation(int productId, int locationId)
         {
-            var inputs = await this.GetByCondition<Models.Entities.Stock.MoveLine>(
-                [new OdooCondition<Models.Entities.Stock.MoveLine>(q => q.Status, OdooOperator.EQUAL, "done").ToXmlRpcCondition(),
-                    new OdooCondition<Models.Entities.Stock.MoveLine>(q => q.ArticleId, OdooOperator.EQUAL, productId).ToXmlRpcCondition(),
-                    new OdooCondition<Models.Entities.Stock.MoveLine>(q => q.VersId, OdooOperator.EQUAL, locationId).ToXmlRpcCondition()]);
-            var outputs = await this.GetByCondition<Models.Entities.Stock.MoveLine>(
-                [new OdooCondition<Models.Entities.Stock.MoveLine>(q => q.Status, OdooOperator.EQUAL, "done").ToXmlRpcCondition(),
-                    new OdooCondition<Models.Entities.Stock.MoveLine>(q => q.ArticleId, OdooOperator.EQUAL, productId).ToXmlRpcCondition(),
-                    new OdooCondition<Models.Entities.Stock.MoveLine>(q => q.DeId, OdooOperator.EQUAL, locationId).ToXmlRpcCondition()]);
+            var inputs = await this.GetByCondition<MoveLine>(
+                [new OdooCondition<MoveLine>(q => q.Status, OdooOperator.EQUAL, "done").ToXmlRpcCondition(),
+                    new OdooCondition<MoveLine>(q => q.ArticleId, OdooOperator.EQUAL, productId).ToXmlRpcCondition(),
+                    new OdooCondition<MoveLine>(q => q.VersId, OdooOperator.EQUAL, locationId).ToXmlRpcCondition()]);
+            var outputs = await this.GetByCondition<MoveLine>(
+                [new OdooCondition<MoveLine>(q => q.Status, OdooOperator.EQUAL, "done").ToXmlRpcCondition(),
+                    new OdooCondition<MoveLine>(q => q.ArticleId, OdooOperator.EQUAL, productId).ToXmlRpcCondition(),
+                    new OdooCondition<MoveLine>(q => q.DeId, OdooOperator.EQUAL, locationId).ToXmlRpcCondition()]);
             var qtyByUom = new Dictionary<int, double>();
             foreach (var inputByUoM in inputs.GroupBy(e => e.UnityOfMeasureId))
             {
@@ -166,7 +166,7 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
             });
         }
 
-        public async Task<IEnumerable<Models.Entities.Stock.Move>> GetAllWaitingDelivery()
+        public async Task<IEnumerable<Move>> GetAllWaitingDelivery()
         {
             object[]? conditions = ["&",
                    "&",
@@ -183,8 +183,7 @@ namespace com.evrivo.lib.OdooQuareVan.Services.Implementation
                         (new string[] { "state", "=", "partially_available" }),
                     (new string[] { "state", "=", "assigned" })];
 
-            var data = await _dao.GetRequest<Models.Entities.Stock.Move>(conditions);
-            return data;
+            return await _dao.GetRequest<Move>(conditions);
         }
     }
 }

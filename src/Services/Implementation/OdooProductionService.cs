@@ -3,7 +3,6 @@ using com.evrivo.lib.OdooQuareVan.Models.Entities;
 using com.evrivo.lib.OdooQuareVan.Models.Entities.Product;
 using com.evrivo.lib.OdooQuareVan.Models.Entities.Mrp;
 using com.evrivo.lib.OdooQuareVan.Models.Entities.Stock;
-using System.Runtime.InteropServices.Marshalling;
 using com.evrivo.lib.OdooQuareVan.Models.Entities.Miscellaneous;
 
 namespace com.evrivo.lib.OdooQuareVan.Services.Implementation

@@ -7,7 +7,6 @@ using com.evrivo.lib.OdooQuareVan.Models.Entities.Stock;
 using com.evrivo.lib.OdooQuareVan.Models.Entities.Studio;
 using com.evrivo.lib.OdooQuareVan.Models.Enums;
 using System.Collections.Concurrent;
-using System.Linq.Expressions;
 
 namespace com.evrivo.lib.OdooQuareVan.Services.Implementation;
 
@@ -79,7 +78,7 @@ public class OdooUpdateService : IOdooUpdateService
 			MentionFiscaleId = mentionFiscaleId ?? -1,
 			CrdPF = crd,
 			BatNumber = BATNumber,
-			ClientSpecific = customerId > 0 && customerId != null ? true : false
+			ClientSpecific = customerId > 0
 		};
 
 		List<string> fields = ["Name", "CategoryId", "IdDecoupe", "CentilisationId", "IdTypeTete", "PartnerId", "IdConicite", "Height", "LinkedContacts", "SaleOk", "PurchaseOk", "Type", "Tracking", "LienSharePoint", "CrdPF", "BatNumber", "ClientSpecific"];
@@ -235,8 +234,8 @@ public class OdooUpdateService : IOdooUpdateService
 	{
 		IOdooEntityDao dao = new GenericOdooEntityDao(_odooContext._config);
 
-		var template = await dao.GetById<Product>(productId);
-		var templateId = template.TemplateId;
+		var product = await dao.GetById<Product>(productId);
+		var templateId = product.TemplateId;
 
 		var templateCondition = new OdooCondition<ProductVarianteValue>(p => p.TemplateId, OdooOperator.EQUAL, templateId);
 
@@ -257,8 +256,8 @@ public class OdooUpdateService : IOdooUpdateService
 			{
 
 				//if not create a new one
-				OdooCondition<ProductAttribute> caracteritsticCondition = new(p => p.Name, OdooOperator.LIKE, caracteristicName);
-				var caracteristicAttributes = await dao.GetByConditon(caracteritsticCondition);
+				OdooCondition<ProductAttribute> caracteristicCondition = new(p => p.Name, OdooOperator.LIKE, caracteristicName);
+				var caracteristicAttributes = await dao.GetByConditon(caracteristicCondition);
 				var productAttribute = caracteristicAttributes.FirstOrDefault();
 
 				if (productAttribute is null)
@@ -410,7 +409,7 @@ public class OdooUpdateService : IOdooUpdateService
 			throw new KeyNotFoundException($"Unity of measure {unity} was not found");
 		}
 
-		var nomenclature = new NomenclatureLine
+		var nomenclatureLine = new NomenclatureLine
 		{
 			NomenclatureId = nomenclatureId,
 			ComponentId = componentId,
@@ -433,19 +432,19 @@ public class OdooUpdateService : IOdooUpdateService
 
 		if (nomenclatureLineId != null)
 		{
-			nomenclature.Id = nomenclatureLineId.Value;
-			if (!await dao.Update(nomenclature, fields.ToArray()))
+			nomenclatureLine.Id = nomenclatureLineId.Value;
+			if (!await dao.Update(nomenclatureLine, fields.ToArray()))
 			{
 				throw new Exception("update error");
 			}
 			else
 			{
-				return nomenclature.Id;
+				return nomenclatureLine.Id;
 			}
 		}
 		else
 		{
-			return await dao.AddWithoutGet(nomenclature, fields.ToArray());
+			return await dao.AddWithoutGet(nomenclatureLine, fields.ToArray());
 		}
 	}
 
@@ -567,9 +566,9 @@ public class OdooUpdateService : IOdooUpdateService
 		}
 		else
 		{
-			var insertedProduct = await dao.Add(fabricationOrder, fields.ToArray());
-			await InsertFinishedMoveLines(dao, insertedProduct);
-			return insertedProduct.Id;
+			var insertedOrder = await dao.Add(fabricationOrder, fields.ToArray());
+			await InsertFinishedMoveLines(dao, insertedOrder);
+			return insertedOrder.Id;
 		}
 	}
 
@@ -577,7 +576,7 @@ public class OdooUpdateService : IOdooUpdateService
 	{
 		var productFabricated = await dao.GetById<Product>(fabricationOrder.ArticleId);
 
-		var stockMove = new Models.Entities.Stock.Move
+		var stockMove = new Move
 		{
 			ProductionFabricationOrderId = fabricationOrder.Id,
 			ArticleId = fabricationOrder.ArticleId,
@@ -609,7 +608,7 @@ public class OdooUpdateService : IOdooUpdateService
 			throw new KeyNotFoundException($"Unity of measure {unity} was not found");
 		}
 
-		var fabricationOrder = new Models.Entities.Stock.Move
+		var composant = new Move
 		{
 			Name = name,
 			ArticleId = productId,
@@ -632,19 +631,19 @@ public class OdooUpdateService : IOdooUpdateService
 
 		if (fabricationOrderComposantId != null)
 		{
-			fabricationOrder.Id = fabricationOrderComposantId.Value;
-			if (!await dao.Update(fabricationOrder, fields.ToArray()))
+			composant.Id = fabricationOrderComposantId.Value;
+			if (!await dao.Update(composant, fields.ToArray()))
 			{
 				throw new Exception("update error");
 			}
 			else
 			{
-				id = fabricationOrder.Id;
+				id = composant.Id;
 			}
 		}
 		else
 		{
-			return await dao.AddWithoutGet(fabricationOrder, fields.ToArray());
+			return await dao.AddWithoutGet(composant, fields.ToArray());
 		}
 		return id;
 	}
@@ -676,7 +675,7 @@ public class OdooUpdateService : IOdooUpdateService
 		}
 
 
-		var fabricationOrder = new Workorder
+		var workorder = new Workorder
 		{
 			Name = name,
 			FabricationOrderId = fabricationOrderId,
@@ -692,20 +691,20 @@ public class OdooUpdateService : IOdooUpdateService
 		var id = -1;
 		if (workOrderId != null)
 		{
-			fabricationOrder.Id = workOrderId.Value;
-			if (!await dao.Update(fabricationOrder, fields.ToArray()))
+			workorder.Id = workOrderId.Value;
+			if (!await dao.Update(workorder, fields.ToArray()))
 			{
 				throw new Exception("update error");
 			}
 			else
 			{
-				id = fabricationOrder.Id;
+				id = workorder.Id;
 			}
 		}
 		else
 		{
 			fields.Add("FabricationOrderId");
-			return await dao.AddWithoutGet(fabricationOrder, fields.ToArray());
+			return await dao.AddWithoutGet(workorder, fields.ToArray());
 		}
 		return id;
 	}
@@ -716,7 +715,7 @@ public class OdooUpdateService : IOdooUpdateService
 		dao.Context = await InitContext();
 
 
-		Models.Entities.Stock.Move stockMove = await dao.GetById<Models.Entities.Stock.Move>(stockMoveId);
+		Move stockMove = await dao.GetById<Move>(stockMoveId);
 
 		var moveLine = new MoveLine
 		{
